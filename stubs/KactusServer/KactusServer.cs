@@ -63,7 +63,7 @@ namespace KactusServer
 
         public object AS_GetProviderNames()
         {
-            return string.Join(",", new List<string>(paquetes.Keys).ToArray());
+            return string.Join(",", paquetes.Keys);
         }
 
         public object AS_GetParams(string ProviderName, ref object OwnerData)
@@ -142,9 +142,8 @@ namespace KactusServer
 
         public static void Main(string[] args)
         {
-            int puerto = int.Parse(args[0]);
-            Abrir(puerto);
-            Console.WriteLine("Kactus (stand-in) en net.tcp://localhost:" + puerto + "/IKGnAccajWCF");
+            ServiceHost host = Abrir(int.Parse(args[0]));
+            Console.WriteLine("Kactus (stand-in) en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }
