@@ -9,7 +9,7 @@ namespace KGnAccajBD
     [ComVisible(true)]
     public interface IKGnAccaj
     {
-        void Set_Appserver(String valueA, string valueB);
+        void Set_Appserver(String host, string port);
         Int32 ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);
         Int32 Generic(Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -31,12 +31,12 @@ namespace KGnAccajBD
         private String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         private Object g_data_in, g_data_out;
         private String g_Txterror;
-        private String g_valueA;
-        private String g_valueB;
+        private String g_host;
+        private String g_port;
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
@@ -45,11 +45,11 @@ namespace KGnAccajBD
         {
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKGnAccajWCF>(valueA, valueB).Channel;
+            g_host = host;
+            g_port = port;
+            com = new ServiceWrapper<IKGnAccajWCF>(host, port).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)

@@ -3,15 +3,15 @@ using System.ServiceModel;
 
 namespace KactusDiscovery
 {
-    // Opens the WCF client channel of contract T on the Kactus application server valueA (host), port valueB.
+    // Opens the WCF client channel of contract T on the Kactus application server at host:port.
     public class ServiceWrapper<T>
     {
         private T channel;
 
-        public ServiceWrapper(String valueA, String valueB)
+        public ServiceWrapper(String host, String port)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
 
