@@ -90,7 +90,7 @@ namespace KGnAccajBD
             if (CommandText == null) CommandText = "";
             if (Params is DBNull) Params = "";
             object[] MyParams;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 MyParams = (object[])Params;
             else
             {
@@ -265,10 +265,9 @@ namespace KGnAccajBD
             try
             {
                 g_data_in = p_data_in;
-                Object[] MyData = (object[])p_data_in;
-                Object[] MyData1;
-                int l_valor = com.ProgramLogin(MyData, out MyData1, out p_txtError);
-                p_data_out = MyData1;
+                Object[] MyDataOUT;
+                int l_valor = com.ProgramLogin((object[])p_data_in, out MyDataOUT, out p_txtError);
+                p_data_out = MyDataOUT;
                 return l_valor;
             }
             catch (System.ServiceModel.FaultException e)
@@ -305,9 +304,9 @@ namespace KGnAccajBD
                 MyData = (object[])pDataIN;
             try
             {
-                Object[] MyData1;
-                int l_valor = com.Generic(MyData, out MyData1);
-                pDataOUT = MyData1;
+                Object[] MyDataOUT;
+                int l_valor = com.Generic(MyData, out MyDataOUT);
+                pDataOUT = MyDataOUT;
                 return l_valor;
             }
             catch (System.ServiceModel.FaultException e)
@@ -380,10 +379,9 @@ namespace KGnAccajBD
         {
             try
             {
-                object[] MyData = (object[])pArrPrograma;
-                object[] MyData1;
-                com.BuscarPathProgramaArreglo(MyData, pStParams, pStTipUsua, pStCodUsua, out MyData1);
-                pDataOUT = MyData1;
+                object[] MyDataOUT;
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out MyDataOUT);
+                pDataOUT = MyDataOUT;
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -407,9 +405,7 @@ namespace KGnAccajBD
         {
             try
             {
-                object[] MyData = (object[])pDataIN;
-                int l_valor = com.GenerarRMT(MyData);
-                return l_valor;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -433,8 +429,7 @@ namespace KGnAccajBD
         {
             try
             {
-                object[] MyData = (object[])pDataIN;
-                com.AsignaEmpresa(MyData);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -458,10 +453,9 @@ namespace KGnAccajBD
         {
             try
             {
-                object[] MyData = (object[])pDataIN;
-                object[] MyData1;
-                int l_valor = com.EjecutarSQL(MyData, out MyData1, out pStError);
-                pDataOUT = MyData1;
+                object[] MyDataOUT;
+                int l_valor = com.EjecutarSQL((object[])pDataIN, out MyDataOUT, out pStError);
+                pDataOUT = MyDataOUT;
                 return l_valor;
             }
             catch (System.ServiceModel.FaultException e)
@@ -471,19 +465,17 @@ namespace KGnAccajBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object[] MyData = (object[])pDataIN;
-                object[] MyData1;
-                int l_valor = com.EjecutarSQL(MyData, out MyData1, out pStError);
-                pDataOUT = MyData1;
+                object[] MyDataOUT;
+                int l_valor = com.EjecutarSQL((object[])pDataIN, out MyDataOUT, out pStError);
+                pDataOUT = MyDataOUT;
                 return l_valor;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object[] MyData = (object[])pDataIN;
-                object[] MyData1;
-                int l_valor = com.EjecutarSQL(MyData, out MyData1, out pStError);
-                pDataOUT = MyData1;
+                object[] MyDataOUT;
+                int l_valor = com.EjecutarSQL((object[])pDataIN, out MyDataOUT, out pStError);
+                pDataOUT = MyDataOUT;
                 return l_valor;
             }
             catch (System.Exception e)
